@@ -507,6 +507,10 @@ namespace ElbeZa
                 Mentz.Companion.Efa.Views.Point.OdvMapDetailView.TEMPLATE_TYPE = typeof(ElbeZa.Views.TELVILIAOdvMapDetailView);
             // Parking object content in the bottom sheet uses this app's view type.
             Mentz.Companion.Efa.Views.Point.BottomParkObjContentView.TEMPLATE_TYPE = typeof(ElbeZa.Views.TELVILIABottomParkObjContentView);
+            // Disruption page, trip date-time button and sidebar items use this app's types.
+            Com.Evletro.Companion.Controller.Page.DisruptionPageController.TEMPLATE_TYPE = typeof(PageController.TELVILIADisruptionPageController);
+            Com.Evletro.Companion.Views.DateTimeButton.TEMPLATE_TYPE = typeof(TELVILIADateTimeButton);
+            Com.Evletro.Companion.Template.Page.MasterPageItemView.TEMPLATE_TYPE = typeof(TELVILIAMasterPageItemView);
 
             // Map surrounding
             MentzMapSurroundingPointsLoaderBase.DefaultDrawClasses.Points.SetDrawClass(11); // Park and ride P (blue)

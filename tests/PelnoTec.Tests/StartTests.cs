@@ -1,0 +1,35 @@
+using Com.Evletro.Common.Util;
+using ElbeZa;
+using ElbeZa.Util;
+using Xamarin.Forms;
+using Xunit;
+
+namespace PelnoTec.Tests
+{
+    [Collection("App")]
+    public class StartTests
+    {
+        private readonly AppFixture _app;
+
+        public StartTests(AppFixture app)
+        {
+            _app = app;
+        }
+
+        [Fact]
+        public void LinkStartsActivityWithAppConfigThemeAndCustomizers()
+        {
+            Assert.IsType<Droid.MainActivity>(_app.Activity);
+            Assert.IsType<CysaBexAppConfig>(AppConfig.Instance);
+            Assert.Equal(Color.FromHex("#9B004B"), (Color)Application.Current.Resources["SecondaryColor"]);
+            Assert.IsType<TELVILIARequestCustomizer>(AppConfig.Instance.Request_Customizer);
+            Assert.IsType<TELVILIATicketingCustomizer>(AppConfig.Instance.Ticketing_Customizer);
+        }
+
+        [Fact]
+        public void LinkWithoutActivityIsRefused()
+        {
+            Assert.Null(AndroidStandIn.Launcher.Launch(typeof(Droid.MainActivity).Assembly, "https://example.org"));
+        }
+    }
+}
