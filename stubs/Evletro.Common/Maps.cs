@@ -31,7 +31,10 @@ namespace Com.Evletro.Common.Maps
 
     public class DrawClasses
     {
-        public DrawClassSet Points { get; set; } = new DrawClassSet();
+        /// <summary>
+        /// Point draw classes; the framework draws taxi stops (81) by default.
+        /// </summary>
+        public DrawClassSet Points { get; set; } = new DrawClassSet { 81 };
         public DrawClassSet Areas { get; set; } = new DrawClassSet();
     }
 
