@@ -150,10 +150,7 @@ namespace Com.Evletro.Common.Views.Settings
     {
         public SettingsClickableLabelClearMapCache(string title, string description, string confirm, string cancel)
         {
-            Title = title;
         }
-
-        public string Title { get; }
     }
 }
 

@@ -5,8 +5,8 @@ using Com.Evletro.Common.Efa.Basic;
 using Com.Evletro.Common.Page;
 using Com.Evletro.Common.Util;
 using Com.Evletro.Companion.Controller.Page;
+using Com.Evletro.Companion.Util;
 using Com.Evletro.Companion.ViewModels.Disruption;
-using PelnoTec.Util;
 using Xunit;
 
 namespace PelnoTec.Tests
@@ -71,7 +71,7 @@ namespace PelnoTec.Tests
             var lines = new[] { 107, 19, 4, 2, 1, 18, 16, -99, 5, 0, 14 }.Select(mot => new DisruptionLineViewModel(Line("L", mot), null))
                 .Append(new DisruptionLineViewModel(Line("S2", 13), null)).Append(new DisruptionLineViewModel(Line("S10", 0), null));
 
-            List<DisruptionLineViewModel> sorted = lines.OrderBy(l => l, new CysaBexDisruptionLineComparer()).ToList();
+            List<DisruptionLineViewModel> sorted = lines.OrderBy(l => l, ((CompanionAppConfig)AppConfig.Instance).Disruptions_LineComparer).ToList();
 
             Assert.Equal(new[] { -99, 16, 14, 18, 0, 13, 0, 1, 2, 4, 19, 5, 107 }, sorted.Select(l => l.MotTypeOrCode));
             Assert.Equal(new[] { "L", "S2", "S10" }, sorted.Skip(4).Take(3).Select(l => l.Line.Number));

@@ -129,6 +129,24 @@ namespace PelnoTec.Tests
         }
 
         [Fact]
+        public void ProductOnlySoldWithATripAsksForOneUnlessItCameFromATrip()
+        {
+            MentzTicketingProduct product = Product("Einzelticket", new string[0], new string[0], ("klasse=1", 5m));
+            product.ChildProducts[0].IsOnlyFromJourneyPlanner = true;
+            MentzTicketingProductView view = Customizer.CreateMentzTicketingProductView();
+            int journeyRequests = 0;
+            view.JourneyRequestRequired += (sender, e) => journeyRequests++;
+
+            view.ShowProduct(product);
+            Assert.Equal(1, journeyRequests);
+            Assert.False(Price(view).IsVisible);
+
+            view.ShowProduct(product, Customizer.CreateMentzTicketingManagerHelper().CreateProductData(product.ChildProducts[0], new Ticket(), new Trip()));
+            Assert.Equal(1, journeyRequests);
+            Assert.Equal("5.00 €", Price(view).Text);
+        }
+
+        [Fact]
         public void SubscriptionRunsToTheMonthEndInTheSystemTimeZoneOnlyWhenStartedBeforeThe16th()
         {
             MentzTicketingConfig config = AppConfig.Instance.MentzTicketingConfig;
