@@ -15,23 +15,23 @@ namespace PelnoTec.Droid
     {
         public partial class Drawable
         {
-            // aapt resource value: 0x7F010000
-            public const int icon = 2130771968;
+            // aapt resource value: 0x7F020000
+            public const int icon = 2130837504;
 
-            // aapt resource value: 0x7F010001
-            public const int telvilia_circle_time = 2130771969;
+            // aapt resource value: 0x7F020001
+            public const int telvilia_circle_time = 2130837505;
         }
 
         public partial class Id
         {
-            // aapt resource value: 0x7F020000
-            public const int toolbar = 2130837504;
+            // aapt resource value: 0x7F030000
+            public const int toolbar = 2130903040;
         }
 
         public partial class String
         {
-            // aapt resource value: 0x7F030000
-            public const int app_name = 2130903040;
+            // aapt resource value: 0x7F040000
+            public const int app_name = 2130968576;
         }
     }
 }
