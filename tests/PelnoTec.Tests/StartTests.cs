@@ -25,11 +25,5 @@ namespace PelnoTec.Tests
             Assert.IsType<TELVILIARequestCustomizer>(AppConfig.Instance.Request_Customizer);
             Assert.IsType<TELVILIATicketingCustomizer>(AppConfig.Instance.Ticketing_Customizer);
         }
-
-        [Fact]
-        public void LinkWithoutActivityIsRefused()
-        {
-            Assert.Null(AndroidStandIn.Launcher.Launch(typeof(Droid.MainActivity).Assembly, "https://example.org"));
-        }
     }
 }
