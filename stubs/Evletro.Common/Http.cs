@@ -44,7 +44,8 @@ namespace Com.Evletro.Common.Efa.Http.Trip
         public TripRequest()
         {
             foreach (SettingsKeyValue setting in EfaSettings())
-                AdditionalParameters[setting.Key] = new List<string> { setting.Value };
+                foreach (string key in setting.ParameterKeys)
+                    AdditionalParameters[key] = new List<string> { setting.Value };
         }
 
         /// <summary>

@@ -55,6 +55,11 @@ namespace Com.Evletro.Common.Views.Settings
         public string DefaultValue { get; }
         public string StoredValue => ProfileManager.Instance.GetValue(KeyType, Key);
 
+        /// <summary>
+        /// The request parameters that carry the value.
+        /// </summary>
+        public virtual IEnumerable<string> ParameterKeys => new[] { Key };
+
         public string Value
         {
             get => StoredValue ?? DefaultValue;
@@ -161,11 +166,29 @@ namespace Com.Evletro.Common.Efa.Views.Settings
         public MotSetting(string motType, List<string> childMotTypes = null, bool defaultValue = true, bool readOnly = false)
         {
             MotType = motType;
+            ChildMotTypes = childMotTypes ?? new List<string>();
             DefaultValue = defaultValue;
         }
 
         public string MotType { get; }
+        public List<string> ChildMotTypes { get; }
         public bool DefaultValue { get; }
+    }
+
+    /// <summary>
+    /// A mode switch: its value goes to its lead mode and to each mode grouped with it.
+    /// </summary>
+    public class MotSettingSwitch : SettingsSwitch
+    {
+        private readonly MotSetting _motSetting;
+
+        public MotSettingSwitch(MotSetting motSetting)
+            : base("inclMOT_" + motSetting.MotType, Keys.Efa, motSetting.DefaultValue, "true", "false")
+        {
+            _motSetting = motSetting;
+        }
+
+        public override IEnumerable<string> ParameterKeys => new[] { Key }.Concat(_motSetting.ChildMotTypes.Select(t => "inclMOT_" + t));
     }
 
     public static class SettingsHelper
@@ -185,7 +208,7 @@ namespace Com.Evletro.Common.Efa.Views.Settings
         /// </summary>
         public static List<ISettingsType> GetMotSettingSwitches(List<MotSetting> motSettings)
         {
-            return motSettings.Select(m => (ISettingsType)new SettingsSwitch("inclMOT_" + m.MotType, Keys.Efa, m.DefaultValue, "true", "false")).ToList();
+            return motSettings.Select(m => (ISettingsType)new MotSettingSwitch(m)).ToList();
         }
 
         public static Dictionary<string, string> GetDefaultWalkSpeeds()

@@ -81,6 +81,18 @@ namespace PelnoTec.Tests
         }
 
         [Fact]
+        public void ModeSwitchCarriesItsGroupedModes()
+        {
+            Store("inclMOT_8", "false");
+
+            List<string> parameters = Parameters(new TripRequest());
+
+            foreach (string mode in new[] { "8", "9", "10", "11", "12", "17" })
+                Assert.Equal("inclMOT_" + mode + "=false", Assert.Single(parameters, p => p.StartsWith("inclMOT_" + mode + "=")));
+            Assert.Equal("inclMOT_1=true", Assert.Single(parameters, p => p.StartsWith("inclMOT_1=")));
+        }
+
+        [Fact]
         public void ChangedSettingsAreNamedInWords()
         {
             Store("cycleSpeed", "20", "maxTimeBicycle", "30", "changeSpeed", "fast", "useProxFootSearch", "1");
