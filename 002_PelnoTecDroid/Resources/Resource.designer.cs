@@ -24,6 +24,12 @@ namespace PelnoTec.Droid
 
         public partial class Id
         {
+            // aapt resource value: 0x7F050000
+            public const int toolbar = 2131034112;
+        }
+
+        public partial class Layout
+        {
             // aapt resource value: 0x7F030000
             public const int toolbar = 2130903040;
         }

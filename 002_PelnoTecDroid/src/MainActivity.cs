@@ -31,7 +31,7 @@ namespace PelnoTec.Droid
             // Must match the DataScheme in the intent filter above, or links would not route back
             // here.
             AndroidDeviceAndAppInfo.AppUriScheme = "pelnotec";
-            FormsAppCompatActivity.ToolbarResource = Resource.Id.toolbar;
+            FormsAppCompatActivity.ToolbarResource = Resource.Layout.toolbar;
             // Crash reporting starts before base setup so failures during startup are captured.
             Fabric.Fabric.With(this, new Crashlytics.Crashlytics());  
             base.OnCreate(bundle);

@@ -20,6 +20,7 @@ namespace PelnoTec.Tests
         public void LinkStartsActivityWithAppConfigThemeAndCustomizers()
         {
             Assert.IsType<Droid.MainActivity>(_app.Activity);
+            Assert.Equal(Droid.Resource.Layout.toolbar, Xamarin.Forms.Platform.Android.FormsAppCompatActivity.ToolbarResource);
             Assert.IsType<CysaBexAppConfig>(AppConfig.Instance);
             Assert.Equal(Color.FromHex("#9B004B"), (Color)Application.Current.Resources["SecondaryColor"]);
             Assert.IsType<TELVILIARequestCustomizer>(AppConfig.Instance.Request_Customizer);
