@@ -81,6 +81,16 @@ namespace PelnoTec.Tests
             Assert.False(Price(view).IsVisible);
             LastPicker(view).SelectedIndex = 0;
             Assert.Equal("1.00 €", Price(view).Text);
+
+            MentzTicketingProduct zoned = Product("Einzelticket", new[] { "zonen" }, new string[0], ("zonen=1", 1m), ("zonen=2", 2m));
+            zoned.Descriptors = new Dictionary<MentzTicketingConfigurableOption, IMentzTicketingDescriptor> { { zoned.ConfigurableOptions[0], new MentzTicketingDescriptor { ConcernedConfigurableOption = zoned.ConfigurableOptions[0] } } };
+            view.ShowProduct(zoned);
+            ((Button)((StackLayout)((Grid)Layout(view).Children[1]).Children.OfType<MentzTicketingDescriptorView>().Single().Content).Children[1]).SendClicked();
+            Assert.Equal("2.00 €", Price(view).Text);
+
+            view.ShowProduct(Product("Guthaben", new string[0], new string[0]));
+            Assert.Null(view.CurrentShoppingCartItem);
+            Assert.False(Price(view).IsVisible);
         }
 
         [Fact]
@@ -105,6 +115,14 @@ namespace PelnoTec.Tests
             view.OnResponseReceived(new StopZoneRequest { Odv = stop });
             Assert.Equal("1.00 €", Price(view).Text);
             Assert.Equal("14", view.CurrentShoppingCartItem.CustomOptions["relationId"]);
+            Assert.Single(errors);
+
+            view.ShowProduct(Product("Einzelticket", new[] { "klasse" }, new[] { "relationId" }, ("preisstufe=A", 3m)));
+            view.OnResponseReceived(new StopZoneRequest { Odv = stop });
+            Assert.Equal("14", view.CurrentShoppingCartItem.CustomOptions["relationId"]);
+            view.SetRelationKey(new RelationKey { ID = "12", PriceLevel = "A" });
+            Assert.Equal("12", view.CurrentShoppingCartItem.CustomOptions["relationId"]);
+            Assert.Equal("3.00 €", Price(view).Text);
             Assert.Single(errors);
         }
 
@@ -232,6 +250,7 @@ namespace PelnoTec.Tests
             MentzTicketingProductData noZones = helper.CreateProductData(zoneProduct, ticket, new Trip());
             Assert.Equal(new string[] { null, null }, noZones.CustomOptions.Values);
             Assert.False(noZones.AdditionalData.ContainsKey("zones"));
+            Assert.Equal(new string[] { null, null }, helper.CreateProductData(zoneProduct, ticket, new Trip { TariffZones = new List<string>() }).CustomOptions.Values);
         }
     }
 }

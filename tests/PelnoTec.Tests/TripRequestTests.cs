@@ -58,6 +58,9 @@ namespace PelnoTec.Tests
             parkAndRide.AdditionalParameters["useParkRide"] = new List<string> { "1" };
             Assert.EndsWith("&prRoutingMacro=true", parkAndRide.Query);
             Assert.DoesNotContain("useParkRide", parkAndRide.Query);
+            var noTripOption = new TripRequest();
+            noTripOption.AdditionalParameters["itOptions"].Clear();
+            Assert.DoesNotContain("inclMOT_106", noTripOption.Query);
         }
 
         [Fact]

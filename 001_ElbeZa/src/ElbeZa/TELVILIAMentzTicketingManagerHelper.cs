@@ -85,10 +85,10 @@ namespace ElbeZa
                     && !(HasCustomOption("originProductInstance", allCustomOptions)))
                 {
                     // No tariff-zone set in trip
-                    if (trip.TariffZones == null)
+                    if (trip.TariffZones == null || trip.TariffZones.Count == 0)
                         return null;
 
-                    // Only the first tariff zone is used; an empty non-null list would throw here.
+                    // Only the first tariff zone is used.
                     return trip.TariffZones[0];
                 }
             }
@@ -98,7 +98,7 @@ namespace ElbeZa
                     && !(HasCustomOption("originProductInstance", allCustomOptions)))
                 {
                     // No tariff-zone set in trip
-                    if (trip.TariffZones == null)
+                    if (trip.TariffZones == null || trip.TariffZones.Count == 0)
                         return null;
 
                     return trip.TariffZones[0];

@@ -21,9 +21,8 @@ namespace ElbeZa.Util
             Dictionary<string, List<string>> additionalParameters = request.AdditionalParameters;
             string text = "";
 
-            // Assumes "itOptions" is present with at least one value; a missing key throws here
-            // even though a later step checks for it before removing it.
-            string itOption = additionalParameters["itOptions"][0];
+            // A missing "itOptions" key, or one without a value, counts as "itOptions_None".
+            string itOption = additionalParameters.ContainsKey("itOptions") && additionalParameters["itOptions"].Count > 0 ? additionalParameters["itOptions"][0] : "itOptions_None";
 
             // Car and bike options apply only to non-multimodal configs; a multimodal config
             // reaches only the bike-sharing step below.

@@ -138,9 +138,16 @@ namespace ElbeZa.Views
                         _pendingShoppingCartItems.Add(pendingItem);
                     }
 
-                    // A provisional item built from the first candidate. Its child product is
-                    // replaced once the matching price level is found.
+                    // A provisional item built from the first candidate, with the implied options.
+                    // Its child product is replaced once the matching price level is found.
                     _currentShoppingCartItem = new MentzTicketingShoppingCartItem(_pendingShoppingCartItems[0].ChildProduct);
+                    if (impliedCustomOptions != null)
+                    {
+                        foreach (MentzTicketingCustomOption co in impliedCustomOptions.Keys)
+                        {
+                            _currentShoppingCartItem.AddCustomOption(co.Name, impliedCustomOptions[co]);
+                        }
+                    }
 
                     // True only when this is the level just past the last option, i.e. the user
                     // arrived by answering every configurable option.
@@ -156,9 +163,8 @@ namespace ElbeZa.Views
                     _crawlingLevels.AddLast(viewState);
                     MentzLogger.d("MentzTicketingProductView - RemainingChildProducts=" + remainingChildProducts.Count + ", querying custom options");
 
-                    // If the list is empty, this indexing throws before the Count == 0 check below
-                    // can be reached.
-                    _currentShoppingCartItem = new MentzTicketingShoppingCartItem(remainingChildProducts[0]);
+                    // With no child product left there is no item, and no custom options to show.
+                    _currentShoppingCartItem = remainingChildProducts.Count > 0 ? new MentzTicketingShoppingCartItem(remainingChildProducts[0]) : null;
                     if (remainingChildProducts.Count == 0)
                     {
                         // Only update the price text if there is no credit option view, otherwise InitCreditInfoToViewState will handle it
@@ -168,14 +174,14 @@ namespace ElbeZa.Views
                         }
                     }
 
-                    if (_currentShoppingCartItem.IsOnlyFromJourneyPlanner && _predefinedProductData == null)
+                    if (_currentShoppingCartItem != null && _currentShoppingCartItem.IsOnlyFromJourneyPlanner && _predefinedProductData == null)
                     {
                         Xamarin.Forms.Device.BeginInvokeOnMainThread(() => { _hintText.IsVisible = false; });
                         InvokeJourneyRequestRequired();
                         return;
                     }
 
-                    if (impliedCustomOptions != null)
+                    if (impliedCustomOptions != null && _currentShoppingCartItem != null)
                     {
                         foreach (MentzTicketingCustomOption co in impliedCustomOptions.Keys)
                         {
@@ -187,9 +193,12 @@ namespace ElbeZa.Views
                     {
                         InitCreditInfoToViewState();
                     }
-                    Xamarin.Forms.Device.BeginInvokeOnMainThread(() => {
-                        InitCustomOptions(remainingChildProducts[0], impliedCustomOptions);
-                    });
+                    if (_currentShoppingCartItem != null)
+                    {
+                        Xamarin.Forms.Device.BeginInvokeOnMainThread(() => {
+                            InitCustomOptions(remainingChildProducts[0], impliedCustomOptions);
+                        });
+                    }
 
                     return;
                 }
@@ -341,13 +350,15 @@ namespace ElbeZa.Views
             {
                 MentzTicketingDescriptorView dv = new MentzTicketingDescriptorView((MentzTicketingDescriptor)descriptor, availableChildProductOptions,_predefinedProductData);
 
-                // impliedCustomOptions is read without a null check here, unlike the GoTo branches
-                // above.
+                // impliedCustomOptions is null on the first level, as in the GoTo branches above.
                 dv.OnConfigurableOptionFound += (object sender, MentzTicketingDescriptorView.MentzTicketingDescriptorEventArgs e) => {
                     // Transfer old custom options (as they will be retrieved in the GoTo method again)
-                    foreach (KeyValuePair<MentzTicketingCustomOption, string> entry in impliedCustomOptions)
+                    if (impliedCustomOptions != null)
                     {
-                        e.DescriptorCustomOptions.Add(entry.Key, entry.Value);
+                        foreach (KeyValuePair<MentzTicketingCustomOption, string> entry in impliedCustomOptions)
+                        {
+                            e.DescriptorCustomOptions.Add(entry.Key, entry.Value);
+                        }
                     }
 
                     // The descriptor's custom options plus the earlier implied ones become the
@@ -375,9 +386,12 @@ namespace ElbeZa.Views
                 dv.OnConfigurableOptionFound += (object sender, MentzTicketingTariffZoneDescriptorView.MentzTicketingDescriptorEventArgs e) =>
                 {
                     // Transfer old custom options (as they will be retrieved in the GoTo method again)
-                    foreach (KeyValuePair<MentzTicketingCustomOption, string> entry in impliedCustomOptions)
+                    if (impliedCustomOptions != null)
                     {
-                        e.DescriptorCustomOptions.Add(entry.Key, entry.Value);
+                        foreach (KeyValuePair<MentzTicketingCustomOption, string> entry in impliedCustomOptions)
+                        {
+                            e.DescriptorCustomOptions.Add(entry.Key, entry.Value);
+                        }
                     }
 
                     GoTo(viewState.level + 1,
@@ -440,10 +454,13 @@ namespace ElbeZa.Views
                         {
                             // Hack to get the correct product from a list of products for a multiselect metatype -> to resolve the correct price
                             MentzTicketingShoppingCartItem pendingShoppingCart = null;
-                            // With a single candidate it is taken as is. Otherwise the candidate
-                            // whose "preisstufe" detailed value equals the first key's price level
-                            // is taken. First throws if a candidate has no "preisstufe" option.
-                            if (_pendingShoppingCartItems.Count == 1)
+                            // Without candidates the current item stays, and with a single one it
+                            // is taken as is. Otherwise the candidate whose "preisstufe" detailed
+                            // value equals the first key's price level is taken. First throws if a
+                            // candidate has no "preisstufe" option.
+                            if (_pendingShoppingCartItems == null)
+                                pendingShoppingCart = _currentShoppingCartItem;
+                            else if (_pendingShoppingCartItems.Count == 1)
                                 pendingShoppingCart = _pendingShoppingCartItems[0];
                             else
                             {
@@ -702,9 +719,10 @@ namespace ElbeZa.Views
             // Hack to get the correct product from a list of products for a multiselect metatype -> to resolve the correct price
             MentzTicketingShoppingCartItem pendingShoppingCart = null;
             // Chooses the variant from the relation key's price level in the same way as
-            // OnResponseReceived. This assumes _pendingShoppingCartItems was filled by GoTo, or it
-            // throws.
-            if (_pendingShoppingCartItems.Count == 1)
+            // OnResponseReceived; without candidates from GoTo the current item stays.
+            if (_pendingShoppingCartItems == null)
+                pendingShoppingCart = _currentShoppingCartItem;
+            else if (_pendingShoppingCartItems.Count == 1)
                 pendingShoppingCart = _pendingShoppingCartItems[0];
             else
             {
