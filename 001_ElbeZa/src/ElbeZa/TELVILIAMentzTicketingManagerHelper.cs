@@ -28,7 +28,7 @@ namespace ElbeZa
             // Format data-time if custom-option key is "validFrom"
             if ("validFrom".Equals(key, StringComparison.OrdinalIgnoreCase))
                 return TimeZoneInfo.ConvertTimeToUtc(
-                        new DateTime(trip.PlannedDepartureStamp * 10000L),
+                        new DateTime(trip.PlannedDepartureStamp * TimeSpan.TicksPerMillisecond),
                         AppConfig.Instance.MentzTicketingConfig.MentzTicketing_SystemTimeZone)
                     .ToString(MentzTicketingManager.GetTicketingSystemDateTimeFormat());
 

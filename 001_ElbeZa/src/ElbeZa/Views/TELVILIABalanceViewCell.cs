@@ -116,7 +116,7 @@ namespace ElbeZa.Views
                     HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center,
                     Margin = Com.Evletro.Common.Views.MentzThickness.Thickness(12, 5, 12, 0)
                 };
-                ((Xamarin.Forms.View)noTicketLabel).SetAutomationProperties("ViewCell.MentzTicketingBalanceViewCell.Label.NoBalance");
+                noTicketLabel.SetAutomationProperties("ViewCell.MentzTicketingBalanceViewCell.Label.NoBalance");
 
                 _rootGrid.Children.Add(noTicketLabel, 0,
                 _rootGrid.RowDefinitions.Count - 1);
@@ -173,7 +173,7 @@ namespace ElbeZa.Views
                         tapRecognizer.Tapped += (sender, e) => { (BindingContext as Com.Evletro.Common.Efa.MentzTicketing.ViewModels.MentzTicketingOrderViewModel).BalanceClickCommand.Execute(balanceKey); };
 
                         wrappedLabel.GestureRecognizers.Add(tapRecognizer);
-                        ((Xamarin.Forms.View)balanceLabel).SetAutomationProperties("ViewCell.MentzTicketingBalanceViewCell.Label." + pair.Key);
+                        balanceLabel.SetAutomationProperties("ViewCell.MentzTicketingBalanceViewCell.Label." + pair.Key);
                         _rootGrid.Children.Add(wrappedLabel, 0,
                             _rootGrid.RowDefinitions.Count - 1);
                         result = true;

@@ -39,7 +39,7 @@ namespace ElbeZa.Views
                         return;
                     }
 
-                    string shortFormat = Com.Evletro.Common.I18n.I18n.CULTURE.DateTimeFormat.Clone() is System.Globalization.DateTimeFormatInfo info ? info.ShortDatePattern : "";
+                    string shortFormat = Com.Evletro.Common.I18n.I18n.CULTURE.DateTimeFormat.ShortDatePattern;
                     // Widens a two-digit year to four, e.g. "dd.MM.yy" becomes "dd.MM.yyyy". A
                     // pattern that already has "yyyy" is left as is.
                     if (!shortFormat.Contains("yyyy") && shortFormat.Contains("yy"))
@@ -51,17 +51,8 @@ namespace ElbeZa.Views
                     // The ticketing timestamp is in milliseconds and is converted to ticks (10,000
                     // per ms).
                     var now = new DateTime(MentzTicketingManager.NowTimeStamp() * TimeSpan.TicksPerMillisecond);
-                    MentzTicketingDateTypeHelper.MentzTicketingDateType type;
-                    MentzTicketingDateTypeHelper.MentzTicketingDateType nextType;
-                    try
-                    {
-                        type = MentzTicketingDateTypeHelper.Instance.GetDateType(now);
-                        nextType = MentzTicketingDateTypeHelper.Instance.GetDateType(now.AddDays(1));
-                    }
-                    catch (ArgumentException)
-                    {
-                        throw;
-                    }
+                    MentzTicketingDateTypeHelper.MentzTicketingDateType type = MentzTicketingDateTypeHelper.Instance.GetDateType(now);
+                    MentzTicketingDateTypeHelper.MentzTicketingDateType nextType = MentzTicketingDateTypeHelper.Instance.GetDateType(now.AddDays(1));
 
                     // Punkt 3 aus den Webinfos
                     if ((type == MentzTicketingDateTypeHelper.MentzTicketingDateType.WEEKDAY && now.Hour < 23)
