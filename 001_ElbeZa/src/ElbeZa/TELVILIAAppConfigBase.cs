@@ -39,7 +39,7 @@ namespace ElbeZa
         protected ModeSharingTripCategoryController _modeSharingTripCategoryController;
 
 		// config
-		protected EfaConfig e;
+		protected EfaConfig _efaConfig;
 
 		/// <summary>
 		/// Multimodal POI icon naming and the trip history pull handler are set here so they hold
@@ -107,7 +107,6 @@ namespace ElbeZa
                     "true",
                     "false"
                     );
-            // The lambda parameter e shadows the EfaConfig field e inside this handler.
             showRateDialogConfigSetting.SwitchSet += (sender, e) =>
             {
                 // The rating helper may not exist yet, so a toggle without it changes only the
@@ -503,8 +502,7 @@ namespace ElbeZa
             TripDetails_ShowEfaOccuopancyView = true;
 
             // Display parking area details 
-            Mentz.Companion.Efa.Views.Point.OdvMapDetailView.TEMPLATE_TYPE =
-                Mentz.Companion.Efa.Views.Point.OdvMapDetailView.TEMPLATE_TYPE = typeof(ElbeZa.Views.TELVILIAOdvMapDetailView);
+            Mentz.Companion.Efa.Views.Point.OdvMapDetailView.TEMPLATE_TYPE = typeof(ElbeZa.Views.TELVILIAOdvMapDetailView);
             // Parking object content in the bottom sheet uses this app's view type.
             Mentz.Companion.Efa.Views.Point.BottomParkObjContentView.TEMPLATE_TYPE = typeof(ElbeZa.Views.TELVILIABottomParkObjContentView);
             // Disruption page, trip date-time button and sidebar items use this app's types.
