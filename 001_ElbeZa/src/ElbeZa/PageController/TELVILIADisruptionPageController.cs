@@ -34,7 +34,7 @@ namespace ElbeZa.PageController
 
             // The negative codes keep these header lines apart from real lines, and each gets its
             // own label text from I18n.
-            Line motHeaderLine = new Line
+            Line bannerHeaderLine = new Line
             {
                 // is a code we don't expect from efa. so we can safely create a card that gets filtered away anyway
                 MotCode = -100,
@@ -128,7 +128,7 @@ namespace ElbeZa.PageController
             // lines.
             dictionaryLineToNoteList.Add(generalHeaderLine, generalNoteList);
 
-            dictionaryLineToNoteList.Add(motHeaderLine, bannerNoteList);
+            dictionaryLineToNoteList.Add(bannerHeaderLine, bannerNoteList);
 
             return dictionaryLineToNoteList;
         }

@@ -22,16 +22,16 @@ namespace ElbeZa.Views
             _rootGrid.ColumnDefinitions.Clear();
             _rootGrid.RowDefinitions.Clear();
 
-            var tmpTicket = BindingContext as Com.Evletro.Common.Efa.MentzTicketing.ViewModels.MentzTicketingOrderViewModel;
+            var orderViewModel = BindingContext as Com.Evletro.Common.Efa.MentzTicketing.ViewModels.MentzTicketingOrderViewModel;
             // Any other ticket type leaves the cell empty, because the grid was already cleared
             // above.
-            if (tmpTicket.Ticket is MentzTicketingCurrentBalance == false)
+            if (orderViewModel.Ticket is MentzTicketingCurrentBalance == false)
                 return;
 
             bool tarifSprinter = false;
             bool tarifAbo = false;
             bool tarifWestfalen = false;
-            MentzTicketingCurrentBalance ticket = tmpTicket.Ticket as MentzTicketingCurrentBalance;
+            MentzTicketingCurrentBalance ticket = orderViewModel.Ticket as MentzTicketingCurrentBalance;
             List<KeyValuePair<string, int>> balanceAbo = new List<KeyValuePair<string, int>>();
             List<KeyValuePair<string, int>> balanceTarif = new List<KeyValuePair<string, int>>();
             List<KeyValuePair<string, int>> balanceWestfalen = new List<KeyValuePair<string, int>>();

@@ -141,7 +141,7 @@ namespace ElbeZa.Views
             _dateTimeView.IsVisible = false;
         }
 
-        private void SetDateTimeVIew(bool isDepart)
+        private void SetDateTimeView(bool isDepart)
         {
             // Guards against a call before InitDateTimeView has created the labels.
             if (_date == null || _time == null)
@@ -164,7 +164,7 @@ namespace ElbeZa.Views
                 if (_nowLabel != null)
                     _nowLabel.IsVisible = false;
 
-                SetDateTimeVIew(_dts.IsDepart);
+                SetDateTimeView(_dts.IsDepart);
             }
             else
                 Device.BeginInvokeOnMainThread(() =>

@@ -24,29 +24,29 @@ namespace PelnoTec.Util
 		/// </summary>
 		private int getIndex(DisruptionLineViewModel dlvm)
 		{
-			int lineModeTypeGroup = dlvm.MotTypeOrCode;
-			if (lineModeTypeGroup < 0)
-				return lineModeTypeGroup;
+			int motTypeOrCode = dlvm.MotTypeOrCode;
+			if (motTypeOrCode < 0)
+				return motTypeOrCode;
 			// Negative codes keep their own value, so they sort ahead of every mapped group (1 to
 			// 7) and stay ordered among themselves.
-			if (lineModeTypeGroup == 14 || lineModeTypeGroup == 15 || lineModeTypeGroup == 16)
+			if (motTypeOrCode == 14 || motTypeOrCode == 15 || motTypeOrCode == 16)
 				return 1;
 
-			if (lineModeTypeGroup == 0 
-				|| lineModeTypeGroup == 13 
-				|| lineModeTypeGroup == 18)
+			if (motTypeOrCode == 0 
+				|| motTypeOrCode == 13 
+				|| motTypeOrCode == 18)
 				return 2;
 
-			if (lineModeTypeGroup == 1)
+			if (motTypeOrCode == 1)
 				return 3;
 
-			if (lineModeTypeGroup == 2)
+			if (motTypeOrCode == 2)
 				return 4;
 
-			if (lineModeTypeGroup == 3 || lineModeTypeGroup == 4)
+			if (motTypeOrCode == 3 || motTypeOrCode == 4)
 				return 5;
 
-			if (lineModeTypeGroup == 5 || lineModeTypeGroup == 6 || lineModeTypeGroup == 7 || lineModeTypeGroup == 19)
+			if (motTypeOrCode == 5 || motTypeOrCode == 6 || motTypeOrCode == 7 || motTypeOrCode == 19)
 				return 6;
 
 			// Any code not listed above falls into the last group.
